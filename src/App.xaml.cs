@@ -1,5 +1,4 @@
 using pc_obtetia_collaboration.control.registery;
-using pc_obtetia_collaboration.helper;
 using pc_obtetia_collaboration.ui;
 using pc_obtetia_collaboration.ui.dialog;
 using System;

@@ -4,14 +4,10 @@ using System.Windows.Controls;
 using System.Web;
 using pc_obtetia_collaboration.model.login;
 using pc_obtetia_collaboration.ui.dialog;
-using pc_obtetia_collaboration.interfaces;
 using JCSDK;
-using JCSample.helper;
+using JCClient = JCSDK.JCClient;
 using JCSample.JCWrapper;
-using pc_obtetia_collaboration.helper;
 using System.Net.Http;
-using pc_obtetia_collaboration.httpclient.request;
-using pc_obtetia_collaboration.model.update;
 using System.Reflection;
 
 

@@ -168,7 +168,6 @@ namespace pc_obtetia_collaboration
                 cbAudioOutputs.Items.Add(comboBoxItem);
             }
             cbAudioOutputs.Items.Refresh();
-            cbAudioOutputs.SelectedIndex = 0;
             var defaultSpeaker = Properties.Settings.Default.DefaultAudioOutput;
 
             for (var j = 0; j < cbAudioOutputs.Items.Count; j++)
@@ -272,7 +271,7 @@ namespace pc_obtetia_collaboration
                     {
                         if (comboBox.SelectedValue is ComboBoxItem comboBoxItemAudio)
                         {
-                            var defaultAudioOutput = comboBox.Text;
+                            var defaultAudioOutput = comboBoxItemAudio.Content.ToString();
                             Properties.Settings.Default.DefaultAudioOutput = defaultAudioOutput;
                             var jCMediaDeviceAudio = comboBoxItemAudio.Tag as JCSDK.JCMediaDevice.JCMediaDeviceAudio;
                             if (jCMediaDeviceAudio != null)

@@ -1,5 +1,6 @@
 using JCSample.JCWrapper;
 using JCSDK;
+using JCSDK.JCClient;
 using JCSDK.JCMediaChannel;
 using pc_obtetia_collaboration.model;
 using pc_obtetia_collaboration.model.login;
@@ -149,7 +150,7 @@ namespace pc_obtetia_collaboration
                         // and the PC custom state as an int.
                         var testMessage = new OnlineMsgBean("50001", selfUser.userAcount, selfUser.realname ?? selfUser.userLoginName, (int)JCMediaChannelCustomState.JCMediaChannelCustomStatePC);
                         var json = new JavaScriptSerializer().Serialize(testMessage);
-                        JCManager.Shared().client.sendOnlineMessage(u.userId, json);
+                        JCManager.Shared().client.sendOnlineMessage(u.userAcount, json);
                     }
             }
             else

@@ -8,8 +8,6 @@ using System.Windows.Threading;
 using JCSample;
 using JCSample.JCWrapper;
 using JCSDK.JCClient;
-using JCSDK.JCMedia;
-using JCSDK.JCMedia.JCMediaDevice;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using pc_obtetia_collaboration.model.login;
