@@ -561,7 +561,7 @@ namespace pc_obtetia_collaboration
                 // Width changes on these labels re-run InitPreview, so tile heights follow window
                 // resizes.
                 dpd.AddValueChanged(fullScreenVideoView, OnViewActualWidthChanged);
-                dpd.AddValueChanged(videoView16, OnViewActualWidthChanged);
+                dpd.AddValueChanged(videoView1, OnViewActualWidthChanged);
             }
             else
             {
@@ -577,7 +577,7 @@ namespace pc_obtetia_collaboration
                 JCManager.Shared().dgOnMediaChannelPropertyChange -= dgOnMediaChannelPropertyChange;
                 JCManager.Shared().dgOnQuery -= dgOnQuery;
                 dpd.RemoveValueChanged(fullScreenVideoView, OnViewActualWidthChanged);
-                dpd.RemoveValueChanged(videoView16, OnViewActualWidthChanged);
+                dpd.RemoveValueChanged(videoView1, OnViewActualWidthChanged);
             }
         }
 

@@ -249,6 +249,8 @@ namespace JCSDK.JCMediaChannel
             _startTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             _participants.Add(selfParticipant);
             _client.post(() => _callback.onJoin(true, JCMediaChannelReason.JCMediaChannelReasonSucceed, channelId));
+            // Once in, the service reports self's audio and video as uploaded.
+            _client.post(() => _callback.onParticipantUpdate(_self, new JCMediaChannelParticipant.ChangeParam()));
             return true;
         }
 
