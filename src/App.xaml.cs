@@ -41,6 +41,7 @@ namespace pc_obtetia_collaboration
         /// </summary>  
         protected override void OnStartup(StartupEventArgs e)
         {
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             base.OnStartup(e);
             AddToRegistery();
             parseRunningArgs(e);

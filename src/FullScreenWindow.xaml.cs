@@ -558,10 +558,13 @@ namespace pc_obtetia_collaboration
                 JCManager.Shared().dgOnParticipantVolumeChange += dgOnParticipantVolumeChange;
                 JCManager.Shared().dgOnMediaChannelPropertyChange += dgOnMediaChannelPropertyChange;
                 JCManager.Shared().dgOnQuery += dgOnQuery;
-                // Width changes on these labels re-run InitPreview, so tile heights follow window
-                // resizes.
+                // Width changes on the full-screen label and on every tile re-run InitPreview, so
+                // tile heights follow window resizes and tiles that are shown later get a height.
                 dpd.AddValueChanged(fullScreenVideoView, OnViewActualWidthChanged);
-                dpd.AddValueChanged(videoView1, OnViewActualWidthChanged);
+                foreach (Label videoView in videoViews)
+                {
+                    dpd.AddValueChanged(videoView, OnViewActualWidthChanged);
+                }
             }
             else
             {
@@ -577,7 +580,10 @@ namespace pc_obtetia_collaboration
                 JCManager.Shared().dgOnMediaChannelPropertyChange -= dgOnMediaChannelPropertyChange;
                 JCManager.Shared().dgOnQuery -= dgOnQuery;
                 dpd.RemoveValueChanged(fullScreenVideoView, OnViewActualWidthChanged);
-                dpd.RemoveValueChanged(videoView1, OnViewActualWidthChanged);
+                foreach (Label videoView in videoViews)
+                {
+                    dpd.RemoveValueChanged(videoView, OnViewActualWidthChanged);
+                }
             }
         }
 

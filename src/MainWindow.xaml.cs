@@ -20,6 +20,8 @@ namespace pc_obtetia_collaboration
         /// <summary>
         /// The four pages stay in their frames for the window's whole life; switching only hides
         /// the others, so Page1 stays in the department channel and keeps answering invitations.
+        /// Hidden, not Collapsed, so all four pages load with the window: Page4's Loaded hands the
+        /// saved resolution and devices to the SDK.
         /// </summary>
         public MainWindow(Result platformLoginResult)
         {
@@ -42,10 +44,10 @@ namespace pc_obtetia_collaboration
         {
             if (!IsInitialized)
                 return;
-            frame1.Visibility = rbPage1.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
-            frame2.Visibility = rbPage2.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
-            frame3.Visibility = rbPage3.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
-            frame4.Visibility = rbPage4.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
+            frame1.Visibility = rbPage1.IsChecked == true ? Visibility.Visible : Visibility.Hidden;
+            frame2.Visibility = rbPage2.IsChecked == true ? Visibility.Visible : Visibility.Hidden;
+            frame3.Visibility = rbPage3.IsChecked == true ? Visibility.Visible : Visibility.Hidden;
+            frame4.Visibility = rbPage4.IsChecked == true ? Visibility.Visible : Visibility.Hidden;
         }
 
         /// <summary>

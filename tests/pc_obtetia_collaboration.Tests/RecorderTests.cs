@@ -59,11 +59,21 @@ namespace pc_obtetia_collaboration.Tests
             Assert.Equal(avi.Length, at);
             Assert.Equal(new[] { "hdrl", "movi", "idx1" }, chunks.Keys);
 
+            // What a player reads: an MJPG video stream at 5 frames a second, as long as its index.
+            Assert.Equal(new[] { "strh", "vids", "MJPG", "strf", "MJPG" }, new[] { FourCC(100), FourCC(108), FourCC(112), FourCC(164), FourCC(188) });
+            Assert.Equal(200000, BitConverter.ToInt32(avi, 32));
+            Assert.Equal(1000000L * BitConverter.ToInt32(avi, 128), 200000L * BitConverter.ToInt32(avi, 132));
             int frames = BitConverter.ToInt32(avi, 48);
             Assert.InRange(frames, 1, 10);
+            Assert.Equal(frames, BitConverter.ToInt32(avi, 140));
             Assert.Equal(frames, BitConverter.ToInt32(avi, chunks["idx1"] + 4) / 16);
+            for (int entry = chunks["idx1"] + 8; entry < avi.Length; entry += 16)
+            {
+                int chunk = chunks["movi"] + 8 + BitConverter.ToInt32(avi, entry + 8);
+                Assert.Equal("00dc", FourCC(chunk));
+                Assert.Equal(BitConverter.ToInt32(avi, entry + 12), BitConverter.ToInt32(avi, chunk + 4));
+            }
             int frame = chunks["movi"] + 12;
-            Assert.Equal("00dc", FourCC(frame));
             using (Image image = Image.FromStream(new MemoryStream(avi, frame + 8, BitConverter.ToInt32(avi, frame + 4))))
             {
                 Assert.Equal(BitConverter.ToInt32(avi, 64), image.Width);

@@ -15,6 +15,8 @@ namespace pc_obtetia_collaboration.control.record
     public class ScreenRecorderTool
     {
         private const int FrameRate = 5;
+        // AVI 1.0 readers accept files up to 1 GB; the sizes in the file are 32-bit.
+        private const long MaxFileSize = 1L << 30;
         private readonly ScreenRecorderTemplate template;
         private Thread thread;
         private volatile bool running;
@@ -71,7 +73,7 @@ namespace pc_obtetia_collaboration.control.record
                     }
                     byte[] jpeg = Capture(bounds);
                     DateTime now = DateTime.Now;
-                    if (avi == null || now >= partStart.AddMinutes(template.PartMinutes))
+                    if (avi == null || now >= partStart.AddMinutes(template.PartMinutes) || avi.Length > MaxFileSize)
                     {
                         avi?.Close();
                         string folder = Path.Combine(Directory.GetCurrentDirectory(), "Records");
@@ -132,6 +134,8 @@ namespace pc_obtetia_collaboration.control.record
             private int maxSize;
 
             public int Frames => sizes.Count;
+
+            public long Length => writer.BaseStream.Position;
 
             public AviFile(string path, int width, int height)
             {
