@@ -60,7 +60,7 @@ namespace pc_obtetia_collaboration
                 {
                     if (process.Id != current.Id)
                     {
-                        SetForegroundWindow(FindWindow(null, process.MainWindowTitle.ToString()));
+                        SetForegroundWindow((int)process.MainWindowHandle);
                     }
                 }
                 Environment.Exit(1);
@@ -127,12 +127,12 @@ namespace pc_obtetia_collaboration
                 Hashtable paramsHt = new Hashtable();
                 foreach (String param in paramsArr)
                 {
-                    String[] paramArr = param.Split('=');
+                    String[] paramArr = param.Split(new[] { '=' }, 2);
                     if (paramArr.Length < 2)
                     {
-                        return;
+                        continue;
                     }
-                    paramsHt[paramArr[0]] = paramArr[1];
+                    paramsHt[paramArr[0]] = Uri.UnescapeDataString(paramArr[1]);
                 }
 
                 if (paramsHt.ContainsKey("userName"))

@@ -278,7 +278,6 @@ namespace pc_obtetia_collaboration
                 screenRecorderTool = new ScreenRecorderTool(template);
             }
             screenRecorderTool.StartRecording();
-            Console.Read();
         }
 
         /// <summary>
@@ -1620,8 +1619,11 @@ namespace pc_obtetia_collaboration
                     switch (participant.volumeStatus)
                     {
                         case JCMediaChannelVolumeStatus.SILENCE:
-                        case JCMediaChannelVolumeStatus.LOW:
                             uri = "/images/voice0.png";
+                            imgVolume.Visibility = Visibility.Visible;
+                            break;
+                        case JCMediaChannelVolumeStatus.LOW:
+                            uri = "/images/voice1.png";
                             imgVolume.Visibility = Visibility.Visible;
                             break;
                         case JCMediaChannelVolumeStatus.MEDIUM:
@@ -2403,8 +2405,8 @@ namespace pc_obtetia_collaboration
             Console.WriteLine("FullScreenWindow upload");
             string domain = Properties.Settings.Default.Domain;
             string uri = $"{domain}/jeecg-boot/sys/upload/uploadFile?bucketName=collaboration";
-            HttpClient client = new HttpClient();
-            MultipartFormDataContent data = new MultipartFormDataContent();
+            using HttpClient client = new HttpClient();
+            using MultipartFormDataContent data = new MultipartFormDataContent();
             string fullPath = Path.Combine(filePath, fileName);
 
             try

@@ -23,6 +23,8 @@ namespace pc_obtetia_collaboration
         {
 
             mediaElement.Source = new Uri(this.filePath);
+            // The same Source does not reload the file, so a replay starts from the beginning here.
+            mediaElement.Position = TimeSpan.Zero;
             mediaElement.Play();
             mediaElement.Volume = 1;
         }

@@ -500,6 +500,9 @@ namespace pc_obtetia_collaboration
                 if (roomCount == 0)
                 {
                     DialogWindow.Show(mainWindow, "协作不存在或全部成员已退出", "关闭");
+                    InitializeDelegate(false);
+                    InitializeDelegate(true);
+                    JoinRoom();
                 }
                 else
                 {
@@ -520,8 +523,12 @@ namespace pc_obtetia_collaboration
             }
             else
             {
-                // A failed query declines the invitation with a hangup.
+                // A failed query declines the invitation with a hangup and rejoins the department
+                // channel.
                 JCManager.Shared().sendAccountHangupMessage(roomId);
+                InitializeDelegate(false);
+                InitializeDelegate(true);
+                JoinRoom();
                 RefreshList();
             }
         }

@@ -1,4 +1,7 @@
+using System;
 using System.Configuration;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace pc_obtetia_collaboration.Properties
 {
@@ -44,8 +47,8 @@ namespace pc_obtetia_collaboration.Properties
         [DefaultSettingValue("")]
         public string PassWord
         {
-            get { return (string)this["PassWord"]; }
-            set { this["PassWord"] = value; }
+            get { return Unprotect((string)this["PassWord"]); }
+            set { this["PassWord"] = Protect(value); }
         }
 
         [UserScopedSetting]
@@ -60,8 +63,8 @@ namespace pc_obtetia_collaboration.Properties
         [DefaultSettingValue("")]
         public string PasswordFromWeb
         {
-            get { return (string)this["PasswordFromWeb"]; }
-            set { this["PasswordFromWeb"] = value; }
+            get { return Unprotect((string)this["PasswordFromWeb"]); }
+            set { this["PasswordFromWeb"] = Protect(value); }
         }
 
         [UserScopedSetting]
@@ -102,6 +105,29 @@ namespace pc_obtetia_collaboration.Properties
         {
             get { return (bool)this["IfRecorder"]; }
             set { this["IfRecorder"] = value; }
+        }
+
+        /// <summary>
+        /// Passwords are kept encrypted for the current Windows user; an empty one stays empty.
+        /// </summary>
+        private static string Protect(string value)
+        {
+            return string.IsNullOrEmpty(value) ? "" : Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(value), null, DataProtectionScope.CurrentUser));
+        }
+
+        /// <summary>
+        /// A value that can't be decrypted, such as one saved in plain text before, reads as empty.
+        /// </summary>
+        private static string Unprotect(string value)
+        {
+            try
+            {
+                return string.IsNullOrEmpty(value) ? "" : Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(value), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception)
+            {
+                return "";
+            }
         }
     }
 }

@@ -33,8 +33,12 @@ IResult Answer(bool success, JsonNode result, string message)
     return Results.Text(body.ToJsonString(jsonOptions), "application/json; charset=utf-8");
 }
 
-app.MapGet("/jeecg-boot/industry/helmet/checkYcxzAccount", (string passWord, string userLoginName) =>
+// The name and password come as form fields in the request body, never in the address.
+app.MapPost("/jeecg-boot/industry/helmet/checkYcxzAccount", async (HttpRequest request) =>
 {
+    IFormCollection form = request.HasFormContentType ? await request.ReadFormAsync() : FormCollection.Empty;
+    string passWord = form["passWord"];
+    string userLoginName = form["userLoginName"];
     Console.WriteLine($"Server checkYcxzAccount {userLoginName}");
     if (string.IsNullOrEmpty(userLoginName) || string.IsNullOrEmpty(passWord))
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Net.Http;
 using System.Windows;
@@ -146,10 +147,10 @@ namespace pc_obtetia_collaboration
             try
             {
                 String domain = Properties.Settings.Default.Domain;
-                String url = domain + "/jeecg-boot/industry/helmet/checkYcxzAccount?passWord=" + Uri.EscapeDataString(passWord ?? "") + "&userLoginName=" + Uri.EscapeDataString(userName ?? "");
-                HttpClient http = new HttpClient();
-                HttpResponseMessage response =
-                    http.GetAsync(url).Result;
+                String url = domain + "/jeecg-boot/industry/helmet/checkYcxzAccount";
+                using HttpClient http = new HttpClient();
+                using HttpResponseMessage response =
+                    http.PostAsync(url, new FormUrlEncodedContent(new Dictionary<string, string> { ["passWord"] = passWord ?? "", ["userLoginName"] = userName ?? "" })).Result;
 
                 String result = response.Content.ReadAsStringAsync().Result;
                 JObject jObject = JObject.Parse(result);

@@ -7,6 +7,7 @@ using pc_obtetia_collaboration.ui.dialog;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -132,7 +133,8 @@ namespace pc_obtetia_collaboration.ui.main {
                     channelInfo = platformLoginResult.userList.Find(u => u.userAcount == channelId);
                 }
                 ObservableCollection<MeettingMember> meettingMembers = new ObservableCollection<MeettingMember>();
-                foreach (var userId in participants) {
+                // The host is taken first, so it keeps its own entry however late it is listed.
+                foreach (var userId in participants.OrderBy(p => !string.Equals(p, channelId))) {
                     User user = platformLoginResult.userList.Find(u => u.userAcount == userId);
                     System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("^((?!(\\*|//)).)+[\\u4e00-\\u9fa5]", System.Text.RegularExpressions.RegexOptions.Singleline);
                     String imageText;
@@ -211,7 +213,7 @@ namespace pc_obtetia_collaboration.ui.main {
         private void btnJoin_Click(object sender, RoutedEventArgs e) {
             MeettingListItem listItem = ((ListBoxItem)lbxMeettingList.ContainerFromElement((Button)sender)).Content as MeettingListItem;
             User user = platformLoginResult.userList.Find(u => u.userAcount == listItem.HostUserAcount);
-            DialogWindow.Show(this, string.Format("正在加入 {0} 的协作", user.realname ?? user.userLoginName), "确定", "取消", () => {
+            DialogWindow.Show(this, string.Format("正在加入 {0} 的协作", user?.realname ?? user?.userLoginName ?? listItem.HostName), "确定", "取消", () => {
                 InitializeDelegate(false);
                 this.groupId = listItem.HostUserAcount;
                 Shared().MediaChannel.query(groupId);
@@ -253,6 +255,9 @@ namespace pc_obtetia_collaboration.ui.main {
                 List<string> Participants = queryInfo.participants;
                 if (clientCount == 0) {
                     DialogWindow.Show(this, "协作不存在或全部成员已退出", "关闭");
+                    // The list handlers were detached on confirm; reattach them for the re-query.
+                    this.groupId = null;
+                    InitializeDelegate(true);
                     init();
                     return;
                 }

@@ -171,6 +171,10 @@ namespace pc_obtetia_collaboration.ui.main.call {
                 switch (msgType) {
                     // The inviting side hung up: run the hang-up action and close.
                     case "10003": // 挂断
+                        // Only the user who sent this invitation can cancel it.
+                        if (userId != userAcount) {
+                            break;
+                        }
                         if (actOnHangUp != null) {
                             actOnHangUp();
                         }
