@@ -78,7 +78,7 @@ namespace pc_obtetia_collaboration
            
             base.OnExit(e);
 
-            JCSample.JCWrapper.JCManager.Shared().MediaChannel.stop();
+            JCSample.JCWrapper.JCManager.Shared().MediaChannel?.stop();
 
             JCSample.JCWrapper.JCManager.Shared().destroy();
         }

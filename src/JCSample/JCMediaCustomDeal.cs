@@ -26,6 +26,11 @@ namespace JCSample
         {
             this.stopInput();
             this.stopOutput();
+            JCWrapper.JCManager.Shared().dgOnCallItemUpdate -= new JCWrapper.JCManager.DgOnCallItemUpdate(this.onCallItemUpdate);
+            JCWrapper.JCManager.Shared().dgOnCallItemRemove -= new JCWrapper.JCManager.DgOnCallItemRemove(this.onCallItemRemove);
+            JCWrapper.JCManager.Shared().dgOnJoin -= new JCWrapper.JCManager.DgOnJoin(this.onJoin);
+            JCWrapper.JCManager.Shared().dgOnLeave -= new JCWrapper.JCManager.DgOnLeave(this.onLeave);
+            JCWrapper.JCManager.Shared().dgOnStopConf -= new JCWrapper.JCManager.DgOnStopConf(this.onStopConf);
         }
 
         private void onCallItemUpdate(JCSDK.JCCall.JCCallItem item, JCSDK.JCCall.JCCallItem.ChangeParam changeParam)
@@ -92,7 +97,8 @@ namespace JCSample
 
         /// <summary>
         /// Loops the file as outgoing audio in 32768-byte chunks, one every 1000 ms, until
-        /// stopInput clears the flag. The file must hold at least 32768 bytes, or num3 is zero.
+        /// stopInput clears the flag or a newer input thread takes over. A file shorter than 32768
+        /// bytes has no whole chunk, and nothing is sent.
         /// Example: a 100000-byte file gives num3 = 3, sends chunks 0, 1, 2, 0, … and never sends
         /// its last 1696 bytes.
         /// </summary>
@@ -104,7 +110,7 @@ namespace JCSample
             int num3 = num / length;
             // The modulo wraps the chunk index, so playback of the file restarts from its
             // beginning.
-            for (int i = 0; this._inputThreadRun; i = (i + 1) % num3)
+            for (int i = 0; this._inputThreadRun && this._inputThread == Thread.CurrentThread && num3 > 0; i = (i + 1) % num3)
             {
                 byte[] destinationArray = new byte[length];
                 Array.Copy(fileData, i * length, destinationArray, 0, length);
@@ -120,13 +126,20 @@ namespace JCSample
         private void runAudioOutput()
         {
             Player.Start();
-            while (this._outputThreadRun)
+            while (this._outputThreadRun && this._outputThread == Thread.CurrentThread)
             {
                 byte[] audioData = new byte[0x400];
                 JCWrapper.JCManager.Shared().mediaDevice.getAudioOutputData(0x3e80, 1, audioData, 0x400);
-                Player.PutData(Marshal.UnsafeAddrOfPinnedArrayElement(audioData, 0), 0x400);
+                // Pinned, so the address stays valid while Player copies from it.
+                GCHandle handle = GCHandle.Alloc(audioData, GCHandleType.Pinned);
+                Player.PutData(handle.AddrOfPinnedObject(), 0x400);
+                handle.Free();
             }
-            Player.Stop();
+            // A newer output thread that has taken over keeps the player.
+            if (this._outputThread == null)
+            {
+                Player.Stop();
+            }
         }
 
         /// <summary>
@@ -187,7 +200,7 @@ namespace JCSample
 
         /// <summary>
         /// Only clears the flag and does not wait. The loop exits at its next check, which can take
-        /// up to one 1000 ms sleep.
+        /// up to one 1000 ms sleep; a start before then runs a new thread, and the old one ends.
         /// </summary>
         private void stopInput()
         {

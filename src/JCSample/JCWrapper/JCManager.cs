@@ -101,21 +101,22 @@ namespace JCSample.JCWrapper
         {
             // 创建平台对象
             JCClient.CreateParam param = new JCClient.CreateParam();
-            // The SDK info and log directories are fixed absolute paths, not derived from the
-            // current user's profile. Verbose level makes the SDK write its most detailed log
-            // output there.
-            param.sdkInfoDir = "C:\\Users\\demo\\Documents\\Juphoon\\JCSample";
-            param.sdkLogDir = "C:\\Users\\demo\\Documents\\Juphoon\\JCSample\\log";
+            // The SDK info and log directories are in the current user's Documents folder.
+            // Verbose level makes the SDK write its most detailed log output there.
+            param.sdkInfoDir = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\Juphoon\\JCSample";
+            param.sdkLogDir = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "\\Juphoon\\JCSample\\log";
             param.sdkLogLevel = JCLogLevel.JCClientLevelVerbose;
             // The key is read once, when the class is first used, so later changes to the setting
             // have no effect. An empty or missing setting sends this fixed literal instead, so
             // create never receives an empty key.
             _client = JCClient.create(app, string.IsNullOrEmpty(appkey) ? "YOUR_APP_KEY" : appkey, this, param);
 
-            // An Unknown state right after create is treated as failure. No other module is
-            // created and false is returned.
+            // An Unknown state right after create is treated as failure. The client is destroyed,
+            // no other module is created and false is returned.
             if (_client.state == JCClientState.JCClientStateUnknown)
             {
+                JCClient.destroy();
+                _client = null;
                 return false;
             }
 
@@ -152,7 +153,7 @@ namespace JCSample.JCWrapper
         */
         public void destroy()
         {
-            _customDeal.destroy();
+            _customDeal?.destroy();
 
             if (_client != null)
             {
