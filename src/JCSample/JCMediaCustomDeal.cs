@@ -99,23 +99,22 @@ namespace JCSample
         /// Loops the file as outgoing audio in 32768-byte chunks, one every 1000 ms, until
         /// stopInput clears the flag or a newer input thread takes over. A file shorter than 32768
         /// bytes has no whole chunk, and nothing is sent.
-        /// Example: a 100000-byte file gives num3 = 3, sends chunks 0, 1, 2, 0, … and never sends
+        /// Example: a 100000-byte file gives chunkCount = 3, sends chunks 0, 1, 2, 0, … and never sends
         /// its last 1696 bytes.
         /// </summary>
         private void runAudioInput()
         {
             byte[] fileData = this.GetFileData("customAudio.pcm");
-            int num = fileData.Length;
-            int length = 0x8000;
-            int num3 = num / length;
+            int chunkSize = 32768;
+            int chunkCount = fileData.Length / chunkSize;
             // The modulo wraps the chunk index, so playback of the file restarts from its
             // beginning.
-            for (int i = 0; this._inputThreadRun && this._inputThread == Thread.CurrentThread && num3 > 0; i = (i + 1) % num3)
+            for (int i = 0; this._inputThreadRun && this._inputThread == Thread.CurrentThread && chunkCount > 0; i = (i + 1) % chunkCount)
             {
-                byte[] destinationArray = new byte[length];
-                Array.Copy(fileData, i * length, destinationArray, 0, length);
-                JCWrapper.JCManager.Shared().mediaDevice.inputCustomAudioData(0x3e80, 1, destinationArray, length, 0, 0, 0);
-                Thread.Sleep(0x3e8);
+                byte[] chunk = new byte[chunkSize];
+                Array.Copy(fileData, i * chunkSize, chunk, 0, chunkSize);
+                JCWrapper.JCManager.Shared().mediaDevice.inputCustomAudioData(16000, 1, chunk, chunkSize, 0, 0, 0);
+                Thread.Sleep(1000);
             }
         }
 
@@ -128,11 +127,11 @@ namespace JCSample
             Player.Start();
             while (this._outputThreadRun && this._outputThread == Thread.CurrentThread)
             {
-                byte[] audioData = new byte[0x400];
-                JCWrapper.JCManager.Shared().mediaDevice.getAudioOutputData(0x3e80, 1, audioData, 0x400);
+                byte[] audioData = new byte[1024];
+                JCWrapper.JCManager.Shared().mediaDevice.getAudioOutputData(16000, 1, audioData, 1024);
                 // Pinned, so the address stays valid while Player copies from it.
                 GCHandle handle = GCHandle.Alloc(audioData, GCHandleType.Pinned);
-                Player.PutData(handle.AddrOfPinnedObject(), 0x400);
+                Player.PutData(handle.AddrOfPinnedObject(), 1024);
                 handle.Free();
             }
             // A newer output thread that has taken over keeps the player.
