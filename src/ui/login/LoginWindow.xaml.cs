@@ -319,7 +319,7 @@ namespace pc_obtetia_collaboration
                 DragMove();
         }
 
-        int i;
+        int clickCount;
 
         /// <summary>
         /// 标题栏鼠标按下
@@ -328,20 +328,20 @@ namespace pc_obtetia_collaboration
         /// <param name="e"></param>
         private void TitleBar_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            i++;
+            clickCount++;
 
             DispatcherTimer timer = new DispatcherTimer();
             timer.Interval = new TimeSpan(0, 0, 0, 0, 300);
             timer.Tick += (object s , EventArgs e1)=> {
                 timer.IsEnabled = false;
-                i = 0;
+                clickCount = 0;
             };
             timer.IsEnabled = true;
-            if (i % 2 == 0)
+            if (clickCount % 2 == 0)
             {
                 //标题栏实现最大化
                 timer.IsEnabled = false;
-                i = 0;
+                clickCount = 0;
                 WindowState = WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
             }
         }

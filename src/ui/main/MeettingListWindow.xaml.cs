@@ -281,24 +281,24 @@ namespace pc_obtetia_collaboration.ui.main {
             }
         }
 
-        private int i = 0;
+        private int clickCount = 0;
         /// <summary>
         /// A second press within 300 ms toggles maximize. The timer created by a press resets the
         /// count when it fires.
         /// </summary>
         private void TitleBar_MouseDown(object sender, MouseButtonEventArgs e) {
-            i += 1;
+            clickCount += 1;
             DispatcherTimer timer = new DispatcherTimer() {
                 Interval = new TimeSpan(0, 0, 0, 0, 300)
             };
             timer.Tick += delegate (object s, EventArgs e1) {
                 timer.IsEnabled = false;
-                i = 0;
+                clickCount = 0;
             };
             timer.IsEnabled = true;
-            if (i % 2 == 0) {
+            if (clickCount % 2 == 0) {
                 timer.IsEnabled = false;
-                i = 0;
+                clickCount = 0;
                 this.WindowState = this.WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
             }
         }
