@@ -4,13 +4,11 @@ using JCSDK.JCClient;
 using JCSDK.JCMediaChannel;
 using JCSDK.JCMediaDevice;
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
 using System.Net.Http;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -41,7 +39,7 @@ namespace pc_obtetia_collaboration
     /// FullScreenWindow.xaml 的交互逻辑
     /// </summary>
     /// 
-    public partial class FullScreenWindow : Window, System.Windows.Markup.IComponentConnector
+    public partial class FullScreenWindow : Window
     {
         /// <summary>
         /// Orders participants by userId with culture-sensitive CompareTo. A null userId on x
@@ -321,8 +319,6 @@ namespace pc_obtetia_collaboration
         {
             if (result)
             {
-                string channelId = queryInfo.channelId;
-                string number = queryInfo.number;
                 int clientCount = queryInfo.clientCount;
                 List<string> participants = queryInfo.participants;
                 if (clientCount == 0)
@@ -332,14 +328,14 @@ namespace pc_obtetia_collaboration
                 ObservableCollection<InvitationUser> updateList = new ObservableCollection<InvitationUser>();
                 foreach (string userId in participants)
                 {
-                    bool callEd = false;
+                    bool called = false;
                     // 已经联系了
                     User participantUser = platformLoginResult.userList.Find(delegate (User u) { return u.userAcount == userId; });
                     foreach (MemberItem memberItem in invitationUsers)
                     {
                         if (string.Equals(memberItem.UserId, userId))
                         {
-                            callEd = true;
+                            called = true;
                             break;
                         }
                     }
@@ -348,8 +344,8 @@ namespace pc_obtetia_collaboration
                     if (participantUser != null)
                     {
                         // Users who are already invited show "呼叫中" with the button disabled.
-                        string status = callEd ? "呼叫中" : "邀请";
-                        bool enable = callEd ? false : true;
+                        string status = called ? "呼叫中" : "邀请";
+                        bool enable = !called;
                         InvitationUser item = new InvitationUser(participantUser.userAcount, (participantUser.realname == null ? participantUser.userLoginName : participantUser.realname), status, enable);
                         updateList.Add(item);
                     }
@@ -398,7 +394,7 @@ namespace pc_obtetia_collaboration
             joinParam.maxResolution = JCMediaChannelMaxResolution.HIGH_RESOLUTION;
             joinParam.smooth = true;
             // The group id doubles as the channel id.
-            JCManager.Shared().MediaChannel.join(groupId.ToString(), joinParam);
+            JCManager.Shared().MediaChannel.join(groupId, joinParam);
         }
 
         private void OnJoin(bool result, JCMediaChannelReason reason, string channelId)
@@ -708,7 +704,7 @@ namespace pc_obtetia_collaboration
             {
                 ImageBrush ib = new ImageBrush() { ImageSource = BitmapFrame.Create(new Uri(frozenImageUrl)), Stretch = Stretch.UniformToFill };
                 // The frozen image fills a 16:9 area at the current width.
-                videoView.Height = videoView.ActualWidth / 16 * 9; ;
+                videoView.Height = videoView.ActualWidth / 16 * 9;
                 videoView.Background = ib;
                 videoView.Content = "";
                 gridView.Visibility = Visibility.Visible;
@@ -728,7 +724,7 @@ namespace pc_obtetia_collaboration
             Console.WriteLine("FullScreenWindow HandleVideoNotOpen");
             if (!participant.video)
             {
-                videoView.Height = videoView.ActualWidth / 16 * 9; ;
+                videoView.Height = videoView.ActualWidth / 16 * 9;
                 videoView.Background = new SolidColorBrush(Color.FromRgb(0, 0, 0));
                 videoView.Content = "关闭画面";
                 gridView.Visibility = Visibility.Visible;
@@ -744,7 +740,7 @@ namespace pc_obtetia_collaboration
             // Only the local participant is checked against the local camera.
             if (JCManager.Shared().mediaDevice.camera == null && isSelf)
             {
-                videoView.Height = videoView.ActualWidth / 16 * 9; ;
+                videoView.Height = videoView.ActualWidth / 16 * 9;
                 videoView.Background = new SolidColorBrush(Color.FromRgb(0, 0, 0));
                 videoView.Content = "未发现摄像头";
                 gridView.Visibility = Visibility.Visible;
@@ -1517,18 +1513,18 @@ namespace pc_obtetia_collaboration
                     }
                     break;
                 case "50001":
-                    User user3 = platformLoginResult.userList.Find(delegate (User u) { return u.userAcount == userId; });
-                    if (user3 != null)
+                    User onlineUser = platformLoginResult.userList.Find(delegate (User u) { return u.userAcount == userId; });
+                    if (onlineUser != null)
                     {
-                        RefreshSystemMessageChatUI($"{(user3.realname == null ? user3.userLoginName : user3.realname)} 已上线", "#027AFF");
+                        RefreshSystemMessageChatUI($"{(onlineUser.realname == null ? onlineUser.userLoginName : onlineUser.realname)} 已上线", "#027AFF");
                     }
                     this.initCallUserList(true);
                     break;
                 case "50002":
-                    User user4 = platformLoginResult.userList.Find(delegate (User u) { return u.userAcount == userId; });
-                    if (user4 != null)
+                    User offlineUser = platformLoginResult.userList.Find(delegate (User u) { return u.userAcount == userId; });
+                    if (offlineUser != null)
                     {
-                        RefreshSystemMessageChatUI($"{(user4.realname == null ? user4.userLoginName : user4.realname)} 已下线", "#E2E2E2");
+                        RefreshSystemMessageChatUI($"{(offlineUser.realname == null ? offlineUser.userLoginName : offlineUser.realname)} 已下线", "#E2E2E2");
                     }
                     this.initCallUserList(true);
                     break;
@@ -2394,8 +2390,8 @@ namespace pc_obtetia_collaboration
                 // switches to one tile that shows the frozen image.
                 JCManager.Shared().sendFrozenOnMessage(tempFrozenImageUrl, fileName);
                 ChangeViewMode(1);
-                BitmapImage image2 = new BitmapImage(new Uri(resultUri, UriKind.Relative));
-                imgFullScreenIndex.Source = image2;
+                BitmapImage source = new BitmapImage(new Uri(resultUri, UriKind.Relative));
+                imgFullScreenIndex.Source = source;
             }
             RefreshPreview();
         }
