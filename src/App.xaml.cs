@@ -120,7 +120,7 @@ namespace pc_obtetia_collaboration
 
             if (args.StartsWith(urlPrefix))
             {
-                String paramStr = args.Replace("collaboration://login/?", "");
+                String paramStr = args.Replace(urlPrefix, "");
                 //请求参数
                 String[] paramsArr = paramStr.Split('&');
                 //转换为键值对

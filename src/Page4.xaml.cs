@@ -101,17 +101,17 @@ namespace pc_obtetia_collaboration
             }
 
 
-            var comboBoxItem1 = (ComboBoxItem)cbAudioOutputs.SelectedValue;
-            var jcMediaDeviceAudio1 = comboBoxItem1?.Tag as JCSDK.JCMediaDevice.JCMediaDeviceAudio;
-            if (jcMediaDeviceAudio1 != null)
+            var comboBoxItemAudio = (ComboBoxItem)cbAudioOutputs.SelectedValue;
+            var jcMediaDeviceAudioOutput = comboBoxItemAudio?.Tag as JCSDK.JCMediaDevice.JCMediaDeviceAudio;
+            if (jcMediaDeviceAudioOutput != null)
             {
-                JCSample.JCWrapper.JCManager.Shared().mediaDevice.audioOutput = jcMediaDeviceAudio1;
+                JCSample.JCWrapper.JCManager.Shared().mediaDevice.audioOutput = jcMediaDeviceAudioOutput;
             }
 
-            var comboBoxItem2 = (ComboBoxItem)cbCameras.SelectedValue;
-            if (comboBoxItem2 != null)
+            var comboBoxItemCameras = (ComboBoxItem)cbCameras.SelectedValue;
+            if (comboBoxItemCameras != null)
             {
-                var jcMediaDeviceCamera = comboBoxItem2.Tag as JCSDK.JCMediaDevice.JCMediaDeviceCamera;
+                var jcMediaDeviceCamera = comboBoxItemCameras.Tag as JCSDK.JCMediaDevice.JCMediaDeviceCamera;
                 if (jcMediaDeviceCamera != null)
                 {
                     JCSample.JCWrapper.JCManager.Shared().mediaDevice.defaultCamera = jcMediaDeviceCamera;

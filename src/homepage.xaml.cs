@@ -148,8 +148,8 @@ namespace pc_obtetia_collaboration
                     {
                         // The message carries the own account, realname or else the login name,
                         // and the PC custom state as an int.
-                        var testMessage = new OnlineMsgBean("50001", selfUser.userAcount, selfUser.realname ?? selfUser.userLoginName, (int)JCMediaChannelCustomState.JCMediaChannelCustomStatePC);
-                        var json = new JavaScriptSerializer().Serialize(testMessage);
+                        var bean = new OnlineMsgBean("50001", selfUser.userAcount, selfUser.realname ?? selfUser.userLoginName, (int)JCMediaChannelCustomState.JCMediaChannelCustomStatePC);
+                        var json = new JavaScriptSerializer().Serialize(bean);
                         JCManager.Shared().client.sendOnlineMessage(u.userAcount, json);
                     }
             }
@@ -248,7 +248,7 @@ namespace pc_obtetia_collaboration
         /// </summary>
         private void OnLeave(JCMediaChannelReason reason, string channelId)
         {
-            Console.WriteLine("FullScreenWindow OnLeave");
+            Console.WriteLine("page1 OnLeave");
             switch (reason)
             {
                 case JCMediaChannelReason.JCMediaChannelReasonOutline:

@@ -53,10 +53,10 @@ namespace pc_obtetia_collaboration
             {
                 root.Create();
             }
-            FileInfo[] fiar1 = root.GetFiles("*.avi");
-            for (int i = 0, l = fiar1 == null ? 0 : fiar1.Length; i < l; i++)
+            FileInfo[] files = root.GetFiles("*.avi");
+            for (int i = 0, l = files == null ? 0 : files.Length; i < l; i++)
             {
-                FileInfo item = fiar1[i];
+                FileInfo item = files[i];
                 // Names longer than 23 characters show their first 23 plus "...", so a
                 // 30-character name displays as 26 characters. The full name is kept for playback.
                 var fileName = item.Name.Length > 23 ? item.Name.Substring(0, 23) + "..." : item.Name;

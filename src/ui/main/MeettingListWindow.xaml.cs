@@ -117,7 +117,6 @@ namespace pc_obtetia_collaboration.ui.main {
         private void OnQuery(int operationId, bool result, JCSDK.JCMediaChannel.JCMediaChannelReason reason, JCSDK.JCMediaChannel.JCMediaChannelQueryInfo queryInfo) {
             if (result) {
                 string channelId = queryInfo.channelId;
-                string roomName = queryInfo.number;
                 int clientCount = queryInfo.clientCount;
                 List<string> participants = queryInfo.participants;
                 if (clientCount == 0) {
@@ -145,21 +144,21 @@ namespace pc_obtetia_collaboration.ui.main {
                         imageText = user?.realname ?? user?.userLoginName ?? userId;
                     }
 
-                    String dispalyName = user != null ? (user.realname ?? user.userLoginName) : userId;
+                    String displayName = user != null ? (user.realname ?? user.userLoginName) : userId;
                     MeettingMember currentMember;
                     // The first four members get their own entries. Index 4 is an overflow entry
                     // that folds in every later member. With six participants, entry 4 holds "E,
                     // F" with More = 2.
                     if (meettingMembers.Count < 4) {
-                        currentMember = new MeettingMember(userId, dispalyName, imageText.ToUpper());
+                        currentMember = new MeettingMember(userId, displayName, imageText.ToUpper());
                     } else if (meettingMembers.Count == 4) {
-                        currentMember = new MeettingMember(null, dispalyName, imageText.ToUpper(), 1);
+                        currentMember = new MeettingMember(null, displayName, imageText.ToUpper(), 1);
                     } else {
                         MeettingMember oldMember = meettingMembers[4];
                         meettingMembers.Remove(oldMember);
                         int more = oldMember.More;
                         ++more;
-                        string newUserLoginName = string.Format("{0}, {1}", oldMember.UserLoginName, dispalyName);
+                        string newUserLoginName = string.Format("{0}, {1}", oldMember.UserLoginName, displayName);
                         string newShortName = string.Format("{0}, {1}", oldMember.ShortName, imageText.ToUpper());
                         currentMember = new MeettingMember(null, newUserLoginName, newShortName, more);
                     }
@@ -175,10 +174,10 @@ namespace pc_obtetia_collaboration.ui.main {
                 // Appending "0000" multiplies the millisecond value by 10,000, giving 100 ns
                 // ticks; 1,500 ms becomes 15,000,000 ticks, which is 1.5 s. The result is added to
                 // the epoch in local time. A startTime of 0 shows as an empty string.
-                DateTime startData = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+                DateTime epoch = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
                 long val = long.Parse(queryInfo.startTime + "0000");
                 TimeSpan toNow = new TimeSpan(val);
-                DateTime dt = startData.Add(toNow);
+                DateTime dt = epoch.Add(toNow);
                 string startTime = queryInfo.startTime == 0 ? "" : dt.ToString("yyyy-MM-dd HH:mm:ss");
                 MeettingListItem meettingListItem = new MeettingListItem(channelInfo.userAcount, channelInfo.realname ?? channelInfo.userLoginName, startTime, meettingMembers);
                 keyValues[channelId] = meettingListItem;
@@ -249,10 +248,7 @@ namespace pc_obtetia_collaboration.ui.main {
         private void OnJoinQuery(int operationId, bool result, JCSDK.JCMediaChannel.JCMediaChannelReason reason, JCSDK.JCMediaChannel.JCMediaChannelQueryInfo queryInfo) {
             Shared().dgOnQuery -= dgOnJoinQuery;
             if (result) {
-                string channelId = queryInfo.channelId;
-                string roomName = queryInfo.number;
                 int clientCount = queryInfo.clientCount;
-                List<string> Participants = queryInfo.participants;
                 if (clientCount == 0) {
                     DialogWindow.Show(this, "协作不存在或全部成员已退出", "关闭");
                     // The list handlers were detached on confirm; reattach them for the re-query.
